@@ -1,15 +1,38 @@
+using System;
 using System.Linq;
+using BepInEx.Bootstrap;
 using HearthfirePizzeria;
 using UnityEngine;
 using Xunit;
 
 public class PizzeriaTests
-{ [Fact] public void IconDrawsCrustSauceAndBoard()
+{ /// <summary>
+  /// One world for all tests, started as a player's game starts: BepInEx loads the plug-in, then a world loads.
+  /// </summary>
+  static readonly Lazy<ZNetScene> World=new(()=>{ Chainloader.LoadPlugins(typeof(Plugin).Assembly); GameStart.LoadWorld(); return ZNetScene.instance; });
+  static readonly string[] Ids=Menu.Components.Select(c=>c.Id).Concat(Menu.Pizzas.SelectMany(p=>new[]{p.Id+"Uncooked",p.Id})).ToArray();
+  static ItemDrop.ItemData.SharedData Shared(GameObject item) => item.GetComponent<ItemDrop>().m_itemData.m_shared;
+  static Transform[] Parts(GameObject g, string name) => g.GetComponentsInChildren<Transform>(true).Where(t=>t.name==name).ToArray();
+
+  [Fact] public void IconDrawsCrustSauceAndBoard()
   { var baked=Art.Icon("GardenPizza",3).texture; var raw=Art.Icon("GardenPizzaUncooked",2).texture; var board=Art.Icon("GardenTopping",1).texture;
     Assert.Equal((128,128),(baked.width,baked.height)); Assert.Equal(0,baked.GetPixel(0,0).a); Assert.Equal(0,baked.GetPixel(127,127).a);
     void Tint(Color c, float r, float g) => Assert.Equal(r/g,c.r/c.g,3);
     Tint(baked.GetPixel(13,63),.68f,.38f); Tint(raw.GetPixel(13,63),.82f,.69f); Tint(baked.GetPixel(63,63),.55f,.18f);
     Assert.Equal(104,Enumerable.Range(0,128).Count(x=>board.GetPixel(x,63).a>0)); Assert.Equal(68,Enumerable.Range(0,128).Count(y=>board.GetPixel(63,y).a>0));
     Assert.All(Enumerable.Range(0,128),x=>Assert.Equal(0,board.GetPixel(x,29).a+board.GetPixel(x,98).a));
+  }
+
+  [Fact] public void WorldHoldsTheMenuItems()
+  { var scene=World.Value; var db=ObjectDB.instance;
+    var expected=Menu.Components.Select(c=>(c.Name,0f,0f)).Concat(Menu.Pizzas.SelectMany(p=>new[]{("Uncooked "+p.Name.ToLower(),0f,0f),(p.Name,p.Health,p.Stamina)}));
+    Assert.Equal(expected,Ids.Select(id=>{ var s=Shared(db.GetItemPrefab(id)); return (s.m_name,s.m_food,s.m_foodStamina); }));
+    Assert.Equal(Menu.Components.Select(c=>c.Description),Menu.Components.Select(c=>Shared(db.GetItemPrefab(c.Id)).m_description));
+    foreach (var id in Ids)
+    { var item=db.GetItemPrefab(id); Assert.Same(item,scene.GetPrefab(id)); Assert.Equal(id+"_icon",Assert.Single(Shared(item).m_icons).texture.name);
+      Assert.False(item.GetComponent<Renderer>().enabled); Assert.All(Assert.Single(Parts(item,"attach_cook")).gameObject.GetComponentsInChildren<Renderer>(true),r=>Assert.True(r.enabled)); }
+    // Dough, sauce, three boards, then each pizza uncooked and baked (with seven char spots).
+    Assert.Equal(new[]{4,7,13,13,13,26,33,26,33,26,33},Ids.Select(id=>Parts(db.GetItemPrefab(id),"attach_cook")[0].gameObject.GetComponentsInChildren<Renderer>(true).Length));
+    var donor=db.GetItemPrefab("LoxPie"); Assert.Equal("$item_loxpie",Shared(donor).m_name); Assert.True(donor.GetComponent<Renderer>().enabled); Assert.Empty(Parts(donor,"attach_cook"));
   }
 }
