@@ -13,3 +13,6 @@ Console.WriteLine("Items:");
 foreach (var id in Menu.Components.Select(c=>c.Id).Concat(Menu.Pizzas.SelectMany(p=>new[]{p.Id+"Uncooked",p.Id})))
 { var item=db.GetItemPrefab(id); var s=item.GetComponent<ItemDrop>().m_itemData.m_shared;
   Console.WriteLine($"  {id}: {s.m_name}, food {s.m_food}/{s.m_foodStamina}, model of {item.GetComponentsInChildren<Renderer>(true).Count(r=>r.enabled)} parts"); }
+Console.WriteLine("Recipes:");
+foreach (var r in db.m_recipes)
+  Console.WriteLine($"  {r.m_item.name} x{r.m_amount} at {r.m_craftingStation.name} level {r.m_minStationLevel}: {string.Join(", ",r.m_resources.Select(q=>$"{q.m_amount} {q.m_resItem.name}"))}");

@@ -24,6 +24,8 @@ namespace HearthfirePizzeria
           var baked=AddItem(db,scene,"LoxPie",p.Id,3,p.Name,$"Baked with {topping}."); baked.m_food=p.Health; baked.m_foodStamina=p.Stamina;
         }
         db.UpdateRegisters();
+        foreach (var c in Menu.Components) AddRecipe(db,scene,c.Id,c.Yield,c.Station,c.Level,c.Costs);
+        foreach (var p in Menu.Pizzas) AddRecipe(db,scene,p.Id+"Uncooked",1,"piece_preptable",1,new[]{new Cost("Dough",1),new Cost("Sauce",1),new Cost(p.Topping,1)});
       }
     }
 
@@ -37,5 +39,11 @@ namespace HearthfirePizzeria
       var shared=item.GetComponent<ItemDrop>().m_itemData.m_shared; shared.m_name=name; shared.m_description=description; shared.m_icons=new[]{Art.Icon(id,kind)};
       db.m_items.Add(item); scene.m_prefabs.Add(item); scene.m_namedPrefabs[id.GetStableHashCode()]=item; return shared;
     }
+    static void AddRecipe(ObjectDB db, ZNetScene scene, string id, int yield, string station, int level, Cost[] costs)
+    { var r=ScriptableObject.CreateInstance<Recipe>(); r.name="Recipe_"+id; r.m_item=Drop(db,id); r.m_amount=yield; r.m_minStationLevel=level;
+      r.m_craftingStation=scene.GetPrefab(station).GetComponent<CraftingStation>();
+      r.m_resources=costs.Select(c=>new Piece.Requirement{m_resItem=Drop(db,c.Id),m_amount=c.Amount}).ToArray(); db.m_recipes.Add(r);
+    }
+    static ItemDrop Drop(ObjectDB db, string id) => db.GetItemPrefab(id).GetComponent<ItemDrop>();
   }
 }

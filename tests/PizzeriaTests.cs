@@ -35,4 +35,13 @@ public class PizzeriaTests
     Assert.Equal(new[]{4,7,13,13,13,26,33,26,33,26,33},Ids.Select(id=>Parts(db.GetItemPrefab(id),"attach_cook")[0].gameObject.GetComponentsInChildren<Renderer>(true).Length));
     var donor=db.GetItemPrefab("LoxPie"); Assert.Equal("$item_loxpie",Shared(donor).m_name); Assert.True(donor.GetComponent<Renderer>().enabled); Assert.Empty(Parts(donor,"attach_cook"));
   }
+
+  [Fact] public void RecipesFollowTheMenu()
+  { _=World.Value;
+    Assert.Equal(new[]{ "Dough 2 piece_preptable 1: 4 BarleyFlour, 1 Honey", "Sauce 2 piece_cauldron 4: 2 Carrot, 2 Mushroom, 1 Onion",
+      "GardenTopping 2 piece_preptable 1: 4 Mushroom, 2 Onion, 2 Carrot", "LoxTopping 2 piece_preptable 1: 2 CookedLoxMeat, 2 Mushroom, 2 Onion",
+      "WolfTopping 2 piece_preptable 1: 2 CookedWolfMeat, 2 Mushroom, 2 Onion", "GardenPizzaUncooked 1 piece_preptable 1: 1 Dough, 1 Sauce, 1 GardenTopping",
+      "LoxPizzaUncooked 1 piece_preptable 1: 1 Dough, 1 Sauce, 1 LoxTopping", "WolfPizzaUncooked 1 piece_preptable 1: 1 Dough, 1 Sauce, 1 WolfTopping" },
+      ObjectDB.instance.m_recipes.Select(r=>$"{r.m_item.name} {r.m_amount} {r.m_craftingStation.name} {r.m_minStationLevel}: {string.Join(", ",r.m_resources.Select(q=>$"{q.m_amount} {q.m_resItem.name}"))}"));
+  }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 using UnityEngine;
 
 public class ObjectDB : MonoBehaviour
-{ public static ObjectDB instance; public List<GameObject> m_items=new(); readonly Dictionary<int,GameObject> m_itemByHash=new();
+{ public static ObjectDB instance; public List<GameObject> m_items=new(); public List<Recipe> m_recipes=new(); readonly Dictionary<int,GameObject> m_itemByHash=new();
   public void Awake() { instance=this; UpdateRegisters(); }
   public void UpdateRegisters() { m_itemByHash.Clear(); foreach (var item in m_items) m_itemByHash[item.name.GetStableHashCode()]=item; }
   public GameObject GetItemPrefab(string name) => m_itemByHash.TryGetValue(name.GetStableHashCode(),out var item) ? item : null;
@@ -29,6 +29,10 @@ public class ItemDrop : MonoBehaviour
     [Serializable] public class SharedData { public string m_name="", m_description=""; public Sprite[] m_icons=new Sprite[0]; public float m_food, m_foodStamina; }
   }
 }
+public class Recipe : ScriptableObject
+{ public ItemDrop m_item; public int m_amount=1; public CraftingStation m_craftingStation; public int m_minStationLevel=1; public Piece.Requirement[] m_resources=new Piece.Requirement[0]; }
+public class Piece : MonoBehaviour { [Serializable] public class Requirement { public ItemDrop m_resItem; public int m_amount=1; } }
+public class CraftingStation : MonoBehaviour { public string m_name=""; }
 
 /// <summary>
 /// Loads a world: the vanilla prefabs the plug-in looks up, as plain placeholders, then ZNetScene and ObjectDB wake
@@ -37,10 +41,11 @@ public class ItemDrop : MonoBehaviour
 public static class GameStart
 { static GameObject Prefab(string name, PrimitiveType shape=PrimitiveType.Cube) { var g=GameObject.CreatePrimitive(shape); g.name=name; return g; }
   static ItemDrop Item(string name) { var drop=Prefab(name,PrimitiveType.Sphere).AddComponent<ItemDrop>(); drop.m_itemData.m_shared.m_name="$item_"+name.ToLower(); return drop; }
+  static GameObject Station(string name) { var g=Prefab(name); g.AddComponent<CraftingStation>().m_name="$"+name; return g; }
   public static void LoadWorld()
   { var items=new[]{"BarleyFlour","Honey","Carrot","Mushroom","Onion","CookedLoxMeat","CookedWolfMeat","BreadDough","LoxPieUncooked","LoxPie"}.Select(Item).ToList();
     var main=new GameObject("_GameMain"); main.SetActive(false);
-    main.AddComponent<ZNetScene>().m_prefabs.AddRange(items.Select(i=>i.gameObject));
+    main.AddComponent<ZNetScene>().m_prefabs.AddRange(items.Select(i=>i.gameObject).Concat(new[]{Station("piece_preptable"),Station("piece_cauldron")}));
     main.AddComponent<ObjectDB>().m_items.AddRange(items.Select(i=>i.gameObject));
     main.SetActive(true);
   }
