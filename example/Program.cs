@@ -16,3 +16,7 @@ foreach (var id in Menu.Components.Select(c=>c.Id).Concat(Menu.Pizzas.SelectMany
 Console.WriteLine("Recipes:");
 foreach (var r in db.m_recipes)
   Console.WriteLine($"  {r.m_item.name} x{r.m_amount} at {r.m_craftingStation.name} level {r.m_minStationLevel}: {string.Join(", ",r.m_resources.Select(q=>$"{q.m_amount} {q.m_resItem.name}"))}");
+var oven=scene.GetPrefab("piece_oven"); var parts=oven.GetComponentsInChildren<Transform>(true); var shell=parts.First(t=>t.name=="HearthfireKilnShell");
+Console.WriteLine("Oven conversions:");
+foreach (var c in oven.GetComponent<CookingStation>().m_conversion) Console.WriteLine($"  {c.m_from.name} -> {c.m_to.name} in {c.m_cookTime}s");
+Console.WriteLine($"Oven refit: {parts.Count(t=>t.name=="KilnStoneShell")} kiln meshes copied, {parts.Count(t=>t.name=="Hearthfire_Cube")} hearth blocks, {oven.GetComponentsInChildren<Renderer>(true).Count(r=>!r.enabled&&!r.transform.IsChildOf(shell))} oven renderers hidden");

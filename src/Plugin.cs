@@ -26,6 +26,9 @@ namespace HearthfirePizzeria
         db.UpdateRegisters();
         foreach (var c in Menu.Components) AddRecipe(db,scene,c.Id,c.Yield,c.Station,c.Level,c.Costs);
         foreach (var p in Menu.Pizzas) AddRecipe(db,scene,p.Id+"Uncooked",1,"piece_preptable",1,new[]{new Cost("Dough",1),new Cost("Sauce",1),new Cost(p.Topping,1)});
+        var oven=scene.GetPrefab("piece_oven"); Art.RefitKiln(oven,scene.GetPrefab("charcoal_kiln"));
+        var station=oven.GetComponent<CookingStation>(); var time=station.m_conversion.First(x=>x.m_from.name=="LoxPieUncooked").m_cookTime;
+        foreach (var p in Menu.Pizzas) station.m_conversion.Add(new CookingStation.ItemConversion{m_from=Drop(db,p.Id+"Uncooked"),m_to=Drop(db,p.Id),m_cookTime=time});
       }
     }
 

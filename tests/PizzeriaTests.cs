@@ -3,6 +3,7 @@ using System.Linq;
 using BepInEx.Bootstrap;
 using HearthfirePizzeria;
 using UnityEngine;
+using UnityEngine.Rendering;
 using Xunit;
 
 public class PizzeriaTests
@@ -43,5 +44,39 @@ public class PizzeriaTests
       "WolfTopping 2 piece_preptable 1: 2 CookedWolfMeat, 2 Mushroom, 2 Onion", "GardenPizzaUncooked 1 piece_preptable 1: 1 Dough, 1 Sauce, 1 GardenTopping",
       "LoxPizzaUncooked 1 piece_preptable 1: 1 Dough, 1 Sauce, 1 LoxTopping", "WolfPizzaUncooked 1 piece_preptable 1: 1 Dough, 1 Sauce, 1 WolfTopping" },
       ObjectDB.instance.m_recipes.Select(r=>$"{r.m_item.name} {r.m_amount} {r.m_craftingStation.name} {r.m_minStationLevel}: {string.Join(", ",r.m_resources.Select(q=>$"{q.m_amount} {q.m_resItem.name}"))}"));
+  }
+
+  [Fact] public void OvenBakesPizzasInTheKilnBody()
+  { var scene=World.Value; var oven=scene.GetPrefab("piece_oven");
+    Assert.Equal(new[]{"LoxPieUncooked>LoxPie 60","GardenPizzaUncooked>GardenPizza 60","LoxPizzaUncooked>LoxPizza 60","WolfPizzaUncooked>WolfPizza 60"},
+      oven.GetComponent<CookingStation>().m_conversion.Select(c=>$"{c.m_from.name}>{c.m_to.name} {c.m_cookTime}"));
+    Assert.Single(Parts(oven,"HearthfireKilnShell")); var stones=Parts(oven,"KilnStoneShell"); Assert.Equal(2,stones.Length);
+    var v=stones.SelectMany(s=>s.GetComponent<MeshFilter>().sharedMesh.vertices).ToArray();
+    Assert.Equal(new[]{-1.4,1.4,.65,2.65,-1.35,1.35},new[]{v.Min(p=>p.x),v.Max(p=>p.x),v.Min(p=>p.y),v.Max(p=>p.y),v.Min(p=>p.z),v.Max(p=>p.z)}.Select(f=>Math.Round(f,3)));
+    Assert.All(stones,s=>Assert.Same(s.GetComponent<MeshFilter>().sharedMesh,s.GetComponent<MeshCollider>().sharedMesh));
+    var hearth=Assert.Single(Parts(oven,"Raised baking hearth")); Assert.False(hearth.GetComponent<Renderer>().enabled); Assert.NotNull(hearth.GetComponent<BoxCollider>());
+    Assert.Equal(18,Parts(oven,"Hearthfire_Cube").Count(t=>t.GetComponent<Renderer>().enabled)); Assert.False(oven.GetComponent<Renderer>().enabled);
+    var kiln=scene.GetPrefab("charcoal_kiln").GetComponentsInChildren<MeshFilter>(true).Select(f=>f.sharedMesh).ToArray();
+    Assert.Equal(GameObject.CreatePrimitive(PrimitiveType.Cylinder).GetComponent<MeshFilter>().sharedMesh.vertices,kiln[0].vertices); Assert.False(kiln[1].isReadable);
+  }
+
+  [Fact] public void MeshReadCopiesUnreadableLayouts()
+  { var source=GameObject.CreatePrimitive(PrimitiveType.Cylinder).GetComponent<MeshFilter>().sharedMesh;
+    Mesh Copy(Action<Mesh> layout) { var m=UnityEngine.Object.Instantiate(source); layout(m); m.UploadMeshData(true); return MeshRead.Copy(m); }
+    var plain=Copy(m=>{}); Assert.Equal(source.vertices,plain.vertices); Assert.Equal(source.uv,plain.uv); Assert.Equal(source.GetTriangles(0),plain.GetTriangles(0));
+    // Float16 positions, UV0 in a second stream and 32-bit indices.
+    var half=Copy(m=>{ m.indexFormat=IndexFormat.UInt32; m.SetVertexBufferParams(m.vertexCount,new VertexAttributeDescriptor(VertexAttribute.Position,VertexAttributeFormat.Float16),new(VertexAttribute.TexCoord0,VertexAttributeFormat.Float32,2,1)); });
+    Assert.All(source.vertices.Zip(half.vertices),p=>{ for (int c=0;c<3;c++) Assert.Equal(p.First[c],p.Second[c],1e-3); });
+    Assert.Equal(source.uv,half.uv); Assert.Equal(source.GetTriangles(0),half.GetTriangles(0));
+  }
+
+  [Fact] public void RefitKeepsVisibleLod0DefaultMeshesOnly()
+  { var kiln=new GameObject("kiln"); kiln.SetActive(false);
+    Renderer Part(string name, bool active) { var g=GameObject.CreatePrimitive(PrimitiveType.Cube); g.name=name; g.transform.SetParent(kiln.transform,false); g.SetActive(active); return g.GetComponent<Renderer>(); }
+    var kept=Part("default",true); var low=Part("default",true); Part("default",false); Part("stone",true); Part("default",true).enabled=false;
+    kiln.AddComponent<LODGroup>().SetLODs(new[]{new LOD(.5f,new[]{kept,low}),new LOD(.1f,new[]{low})});
+    var oven=GameObject.CreatePrimitive(PrimitiveType.Cube); Art.RefitKiln(oven,kiln); Assert.Single(Parts(oven,"KilnStoneShell"));
+    kept.name="stone"; var error=Assert.Throws<InvalidOperationException>(()=>Art.RefitKiln(GameObject.CreatePrimitive(PrimitiveType.Cube),kiln));
+    Assert.Equal("Kiln has no readable static mesh",error.Message);
   }
 }
