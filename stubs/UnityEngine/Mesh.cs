@@ -40,9 +40,9 @@ namespace UnityEngine
     public int GetVertexBufferStride(int stream) => GetVertexAttributes().Where(d=>d.stream==stream).Sum(Size);
     public GraphicsBuffer GetVertexBuffer(int stream)
     { int stride=GetVertexBufferStride(stream); var b=new byte[v.Length*stride];
-      foreach (var d in GetVertexAttributes().Where(d=>d.stream==stream)) for (int i=0;i<v.Length;i++) for (int c=0;c<d.dimension;c++)
+      foreach (var d in GetVertexAttributes().Where(d=>d.stream==stream)) for (int i=0,o=GetVertexAttributeOffset(d.attribute);i<v.Length;i++) for (int c=0;c<d.dimension;c++)
       { var value=d.attribute==VertexAttribute.Position?v[i][c]:c==0?uvs[i].x:uvs[i].y;
-        var bytes=d.format==VertexAttributeFormat.Float16?BitConverter.GetBytes(Half(value)):BitConverter.GetBytes(value); bytes.CopyTo(b,i*stride+GetVertexAttributeOffset(d.attribute)+c*bytes.Length); }
+        var bytes=d.format==VertexAttributeFormat.Float16?BitConverter.GetBytes(Half(value)):BitConverter.GetBytes(value); bytes.CopyTo(b,i*stride+o+c*bytes.Length); }
       return new GraphicsBuffer(v.Length,stride,b);
     }
     /// <summary>
