@@ -30,16 +30,16 @@ namespace HearthfirePizzeria
         Toppings(a,donor,key,.13f,.050f,12);
       }
       else
-      { bool wolf=kind==3;
-        Shape(a,donor,PrimitiveType.Cylinder,new Vector3(0,.014f,0),new Vector3(.48f,.014f,.48f),wolf?new Color(.65f,.36f,.12f):Dough);
+      { bool baked=kind==3;
+        Shape(a,donor,PrimitiveType.Cylinder,new Vector3(0,.014f,0),new Vector3(.48f,.014f,.48f),baked?new Color(.65f,.36f,.12f):Dough);
         Shape(a,donor,PrimitiveType.Cylinder,new Vector3(0,.031f,0),new Vector3(.405f,.008f,.405f),Sauce);
         // A raised ruffled crust is much easier to read than a second shallow disc.
-        Crust(a,donor,wolf);
+        Crust(a,donor,baked);
         // The pizza key picks the topping colour by substring. The pieces reach radius .17, inside
         // the crust ring at .216.
         Toppings(a,donor,key,.17f,.043f,23);
         // Char spots along the baked crust.
-        if (wolf) for (int i=0;i<7;i++) { float r=i*2.4f; Shape(a,donor,PrimitiveType.Sphere,new Vector3(Mathf.Cos(r)*.209f,.055f,Mathf.Sin(r)*.209f),new Vector3(.018f,.006f,.013f),new Color(.22f,.11f,.045f)); }
+        if (baked) for (int i=0;i<7;i++) { float r=i*2.4f; Shape(a,donor,PrimitiveType.Sphere,new Vector3(Mathf.Cos(r)*.209f,.055f,Mathf.Sin(r)*.209f),new Vector3(.018f,.006f,.013f),new Color(.22f,.11f,.045f)); }
       }
       return a;
     }
