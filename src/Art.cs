@@ -131,9 +131,9 @@ namespace HearthfirePizzeria
     internal static void RefitKiln(GameObject oven, GameObject kiln)
     { var shell=new GameObject("HearthfireKilnShell"); shell.transform.SetParent(oven.transform,false);
       shell.transform.localRotation=Quaternion.Euler(0,90,0);
-      var lodsRoots=kiln.GetComponentsInChildren<LODGroup>(true);
+      var lodGroups=kiln.GetComponentsInChildren<LODGroup>(true);
       // Renderers in LOD 1 or higher are dropped, even when they are also listed in LOD 0.
-      var excluded=new HashSet<Renderer>(lodsRoots.SelectMany(l=>l.GetLODs().Skip(1)).SelectMany(l=>l.renderers));
+      var excluded=new HashSet<Renderer>(lodGroups.SelectMany(l=>l.GetLODs().Skip(1)).SelectMany(l=>l.renderers));
       var filters=kiln.GetComponentsInChildren<MeshFilter>(true).Where(f=>Visible(f.transform,kiln.transform)&&f.GetComponent<MeshRenderer>()&&f.GetComponent<MeshRenderer>().enabled&&!excluded.Contains(f.GetComponent<MeshRenderer>())&&f.sharedMesh&&f.name=="default").ToArray();
       // Edits go to copies, leaving the kiln's meshes untouched. Bounds cover every kept mesh in
       // kiln space before any is rescaled.
