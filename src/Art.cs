@@ -165,13 +165,13 @@ namespace HearthfirePizzeria
       // filters cannot be empty here, because an empty set threw above.
       var mat=filters[0].GetComponent<MeshRenderer>().sharedMaterial;
       // Invisible raised baking hearth that carries the collider.
-      var fire=Shape(shell,mat,PrimitiveType.Cube,new Vector3(0,.325f,0),new Vector3(2.8f,.65f,2.7f),new Color(.44f,.43f,.40f));fire.name="Raised baking hearth";fire.GetComponent<Renderer>().enabled=false;
+      var hearth=Shape(shell,mat,PrimitiveType.Cube,new Vector3(0,.325f,0),new Vector3(2.8f,.65f,2.7f),new Color(.44f,.43f,.40f));hearth.name="Raised baking hearth";hearth.GetComponent<Renderer>().enabled=false;
       // Hearth blocks vary in charcoal tone instead of repeating one cube colour.
       for (int ring=-1;ring<=1;ring++) for (int side=-1;side<=1;side++) for (int level=0;level<2;level++)
       { float tone=.32f+.025f*((ring-side+level+6)%3);
       Shape(shell,mat,PrimitiveType.Cube,new Vector3(ring*.933f,.1625f+level*.325f,side*.9f),new Vector3(.923f,.315f,.89f),new Color(tone,tone*.98f,tone*.91f)); }
       // Size one matches the cube's own scale, so the box covers the whole hearth.
-      fire.AddComponent<BoxCollider>().size=Vector3.one;fire.layer=oven.GetComponentsInChildren<Collider>(true).First().gameObject.layer;
+      hearth.AddComponent<BoxCollider>().size=Vector3.one;hearth.layer=oven.GetComponentsInChildren<Collider>(true).First().gameObject.layer;
       // Hides every original oven renderer except the new shell and leaves colliders as they are.
       foreach (var renderer in oven.GetComponentsInChildren<MeshRenderer>(true)) if (!renderer.transform.IsChildOf(shell.transform)) renderer.enabled=false;
     }
