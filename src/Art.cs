@@ -155,7 +155,6 @@ namespace HearthfirePizzeria
           vertices[i]=new Vector3(l.x/box.size.x*2.8f,(l.y/box.size.y+.5f)*2+.65f,l.z/box.size.z*2.7f);
         }
         m.vertices=vertices;
-        for (int sub=0;sub<m.subMeshCount;sub++) m.SetTriangles(m.GetTriangles(sub),sub);
         // Rebuilt because the rescale is non-uniform, which changes surface directions.
         m.RecalculateBounds();m.RecalculateNormals();m.RecalculateTangents();
         var go=new GameObject("KilnStoneShell"); go.transform.SetParent(shell.transform,false);
